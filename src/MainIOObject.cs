@@ -51,7 +51,7 @@ namespace ROSBagLidar {
             var d = new OpenFileDialog();
             d.Filter = "所有文件|*.*";
             if (d.ShowDialog() != DialogResult.OK) return;
-            _lines = File.ReadAllLines(d.FileName);
+            _lines = File.ReadAllLines(Fname = d.FileName);
             OpenLidar();
         }
         [IOObjectUtility]
