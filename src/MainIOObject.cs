@@ -2,7 +2,8 @@
  * Replays laser frames from a text file that Init loads. Each frame spans sixteen lines, and its
  * distance list is the fourteenth line of the block. Every step goes through OpenLidar, which
  * advances frame before reading, so Again and Prev first subtract one or two to land on the same
- * or the previous frame. Start runs a loop that calls OpenLidar every 40 ms while Auto is set.
+ * or the previous frame. Start runs a loop that calls OpenLidar every 40 ms while Auto is set
+ * and a file is loaded.
  */
 using System;
 using System.Linq;
@@ -29,10 +30,10 @@ namespace ROSBagLidar {
         {
             new Thread(()=>{
                 while (true) {
-                    if (Auto) OpenLidar();
+                    if (Auto && _lines != null) OpenLidar();
                     Thread.Sleep(40);
                 }
-            }).Start();
+            }){ IsBackground = true }.Start();
         }
         [IOObjectUtility]
         public void Stuck() {
@@ -75,7 +76,7 @@ namespace ROSBagLidar {
         {
             frame++;
             var cf = frame*16+13;
-            if (cf >= _lines.Length)
+            if (cf >= _lines.Length || cf < 0)
             {
                 frame = 0;
                 cf = frame*16+13;
@@ -86,7 +87,7 @@ namespace ROSBagLidar {
             // Readings are scaled by 1000 and spread evenly over 360 degrees: with 360 values,
             // index 90 sits at 90 degrees.
             cachedLidar = ls.Select((s,i)=> new LidarController.LidarPoint2D{
-                d = Convert.ToSingle(s)*1000,
+                d = Convert.ToSingle(s, System.Globalization.CultureInfo.InvariantCulture)*1000,
                 intensity = 0,
                 th = ((float)i/(float)ls.Length)*360
             }).ToArray();

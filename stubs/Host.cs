@@ -37,7 +37,6 @@ namespace LidarController {
                 foreach (var f in type.GetFields().Where(f => f.IsDefined(typeof(IOObjectMonitorAttribute), false)))
                     Console.WriteLine(f.Name + " = " + f.GetValue(o));
             }
-            Environment.Exit(0);
         }
     }
 }
