@@ -89,7 +89,7 @@ namespace ROSBagLidar {
             cachedLidar = ls.Select((s,i)=> new LidarController.LidarPoint2D{
                 d = Convert.ToSingle(s, System.Globalization.CultureInfo.InvariantCulture)*1000,
                 intensity = 0,
-                th = ((float)i/(float)ls.Length)*360
+                th = ((float)i/ls.Length)*360
             }).ToArray();
             scanC++;
             output();
